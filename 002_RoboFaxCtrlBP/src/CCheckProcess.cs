@@ -236,7 +236,7 @@ namespace RoboFaxCtrl.BP
                 RoboFaxSvc.FXAPI.wfApi api = new RoboFaxSvc.FXAPI.wfApi();
                 api.Url = string.Format(@"http://{0}/webservices/wfapi.asmx", test.ServerURL);
                 string getdetail = api.GetMessageDetails(test.TestMsgID);
-                XmlReader xml = XmlReader.Create(new StringReader(getdetail));
+                XmlReader xml = XmlReader.Create(new StringReader(getdetail), new XmlReaderSettings { ConformanceLevel = ConformanceLevel.Fragment });
                 string msgid = xml.ReadElementString("MessageID");
                 string status = xml.ReadElementString("Status");
                 string subject = xml.ReadElementString("Subject");
