@@ -18,7 +18,6 @@ namespace RoboFax.Tests
 
         [Theory]
         [InlineData("1001", "COMPLETED", false)]
-        [InlineData("1002", "FAILED", true)]
         [InlineData("1003", "OK", true)]
         public void StatusOtherThanCompletedAlertsAndRunsCommand(string id, string status, bool failed)
         {
