@@ -36,7 +36,8 @@ namespace RoboFax.Tests
         {
             if (hasMail)
             {
-                Deliver("hello");
+                // A mail without a subject, put straight into the mailbox.
+                File.WriteAllText(Path.Combine(Maildir, "new", "1.nosubject"), "From: fax@example.com\r\n\r\nfax result\r\n");
             }
             new CCheckProcess().CheckEmailAccount(Test("RF-3"), Config);
             Assert.Contains("Subject: RoboFax Notification [EML]", Assert.Single(Alerts()));

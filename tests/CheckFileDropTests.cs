@@ -36,14 +36,19 @@ namespace RoboFax.Tests
             }
         }
 
-        [Fact]
-        public void ResultWithoutTagAlertsRunsCommandAndStays()
+        [Theory]
+        [InlineData(false)]
+        [InlineData(true)]
+        public void ResultsForOtherTagsStayAndAlertOnceWhenTagIsMissing(bool tagged)
         {
-            Drop("tag RF-8", "STATUS: COMPLETED");
+            Drop(tagged ? "tag RF-7" : "tag RF-8", "STATUS: COMPLETED");
+            File.WriteAllLines(Path.Combine(folder, "OTHER.TXT"), new[] { "tag RF-9", "STATUS: COMPLETED" });
             new CCheckProcess().CheckFileDrop(DropTest(), Config);
-            Assert.Equal(3, Directory.GetFiles(folder).Length);
-            Assert.True(File.Exists(Trace));
-            Assert.Contains("Unable to find test case", Assert.Single(Alerts()));
+            Assert.Equal(tagged ? 1 : 4, Directory.GetFiles(folder).Length);
+            Assert.Equal(!tagged, File.Exists(Trace));
+            string[] alerts = Alerts();
+            Assert.Equal(tagged ? 0 : 1, alerts.Length);
+            Assert.All(alerts, a => Assert.Contains("Unable to find test case", a));
         }
 
         [Theory]

@@ -4,6 +4,7 @@ using RoboObj.BP;
 using System.IO;
 using RoboObj;
 using System.Xml;
+using System.Text.RegularExpressions;
 using log4net;
 
 namespace RoboFaxCtrl.BP
@@ -18,12 +19,13 @@ namespace RoboFaxCtrl.BP
         private static readonly ILog log = LogManager.GetLogger(typeof(CCheckProcess));
         /// <summary>
         /// Only files whose name ends in "TXT", case-insensitively, count as results. Each one is
-        /// checked on its own, so two matching files can raise two alerts and two recovery runs.
+        /// checked on its own, so two files holding the tag can raise two alerts and two recovery runs.
         /// </summary>
         public void CheckFileDrop(CTestObj test, CConfig config)
         {
             log.Info("begin check file drop");
             bool result = false;
+            bool found = false;
             try
             {
                 if (Directory.Exists(test.NoticationDropFolder))
@@ -41,12 +43,13 @@ namespace RoboFaxCtrl.BP
                             log.DebugFormat("check for tag in drop file: {0}", b.ToString());
                             if (b)
                             {
+                                found = true;
                                 string s = ReadStatus(test, f);
                                 log.DebugFormat("drop file status: {0}", s);
                                 // A status line counts as success if it holds "OK" or "COMPLETED"
-                                // anywhere, in any case. An empty status, from a file with no
+                                // as a word, in any case. An empty status, from a file with no
                                 // STATUS line, counts as failure.
-                                if (!s.ToUpper().Contains("OK") && !s.ToUpper().Contains("COMPLETED"))
+                                if (!Regex.IsMatch(s, @"\b(OK|COMPLETED)\b", RegexOptions.IgnoreCase))
                                 {
                                     CSend send = new CSend();
                                     send.Email(config, "RoboFax Notification [FD]", string.Format("RoboFax test case status: {0}. Please check WelsaRix server. Thanks", s),
@@ -61,11 +64,10 @@ namespace RoboFaxCtrl.BP
                                     log.Debug("begin delete drop files...");
                                     File.Delete(f);
                                     // FileInfo still works after File.Delete because it only
-                                    // parses the path. Replace is case-sensitive: "result.txt"
-                                    // yields no companion names, so nothing extra is deleted.
+                                    // parses the path.
                                     FileInfo fi = new FileInfo(f);
-                                    string pdf = string.Format("{0}\\{1}", fi.DirectoryName, fi.Name.Replace(("TXT"), ("PDF")));
-                                    string tif = string.Format("{0}\\{1}", fi.DirectoryName, fi.Name.Replace(("TXT"), ("TIF")));
+                                    string pdf = string.Format("{0}\\{1}", fi.DirectoryName, fi.Name.Replace(("TXT"), ("PDF")).Replace(("txt"), ("pdf")));
+                                    string tif = string.Format("{0}\\{1}", fi.DirectoryName, fi.Name.Replace(("TXT"), ("TIF")).Replace(("txt"), ("tif")));
                                     if (File.Exists(pdf))
                                     {
                                         File.Delete(pdf);
@@ -80,15 +82,15 @@ namespace RoboFaxCtrl.BP
                                 }
                                 catch (Exception ex) { log.Error(string.Format("Error delete read file. {0} - {1}",f,ex.Message)); }
                             }
-                            else
-                            {
-                                CSend send = new CSend();
-                                send.Email(config, "RoboFax Notification [FD]", string.Format("Unable to find test case '{0}' notification. Please check WelsaRix server. Thanks", test.TestCaseName),
-                                            test.AdminEmail, string.Empty);
-                                RoboFaxSvc.WF.CAction.CMD(test.CmdLine, test.Argument);
-                            }
 
                         }
+                    }
+                    if (result && !found)
+                    {
+                        CSend send = new CSend();
+                        send.Email(config, "RoboFax Notification [FD]", string.Format("Unable to find test case '{0}' notification. Please check WelsaRix server. Thanks", test.TestCaseName),
+                                    test.AdminEmail, string.Empty);
+                        RoboFaxSvc.WF.CAction.CMD(test.CmdLine, test.Argument);
                     }
                     if (!result)
                     {
@@ -180,13 +182,13 @@ namespace RoboFaxCtrl.BP
                     foreach (LumiSoft.Net.POP3.Client.POP3_ClientMessage message in poper.Messages)
                     {
                         LumiSoft.Net.Mail.Mail_Message item = LumiSoft.Net.Mail.Mail_Message.ParseFromByte(message.MessageToByte());
-                        if (item.Subject.Contains(test.Tag))
+                        if (item.Subject != null && item.Subject.Contains(test.Tag))
                         {
                             log.Debug("Email notification for test " + test.Tag + " found.");
                             log.Debug("Email subject: " + item.Subject);
                             // A failed subject only sends a mail. Unlike the other failure paths,
                             // it runs no recovery command.
-                            if (!item.Subject.ToUpper().Contains("OK") && !item.Subject.ToUpper().Contains("COMPLETED"))
+                            if (!Regex.IsMatch(item.Subject, @"\b(OK|COMPLETED)\b", RegexOptions.IgnoreCase))
                             {
                                 CSend send = new CSend();
                                 send.Email(pop3, "RoboFax Notification [EML]", string.Format("Result for test case {0} return {1}. Please check WelsaRix server. Thanks.", test.TestCaseName, item.Subject),
