@@ -166,15 +166,15 @@ namespace RoboFaxCtrl.BP
         /// POP3 deletes marked messages only when the session ends through Disconnect. If an
         /// exception is thrown before then, the message stays in the mailbox.
         /// </summary>
-        public void CheckEmailAccount(CTestObj test, CConfig pop3)
+        public void CheckEmailAccount(CTestObj test, CConfig config)
         {
             log.Info("begin check email acc " + test.Tag);
             using (LumiSoft.Net.POP3.Client.POP3_Client poper = new LumiSoft.Net.POP3.Client.POP3_Client())
             {
-                poper.Connect(pop3.InMailServer, LumiSoft.Net.WellKnownPorts.POP3);
+                poper.Connect(config.InMailServer, LumiSoft.Net.WellKnownPorts.POP3);
                 // Logs in to the incoming server with the SMTP credentials, so both servers must
                 // accept the same account.
-                poper.Authenticate(pop3.SMTPUsername, pop3.SMTPPassword, false);
+                poper.Authenticate(config.SMTPUsername, config.SMTPPassword, false);
                 Int32 msgIndex = 0;
                 bool result = false;
                 if (poper.Messages.Count > 0)
@@ -191,7 +191,7 @@ namespace RoboFaxCtrl.BP
                             if (!Regex.IsMatch(item.Subject, @"\b(OK|COMPLETED)\b", RegexOptions.IgnoreCase))
                             {
                                 CSend send = new CSend();
-                                send.Email(pop3, "RoboFax Notification [EML]", string.Format("Result for test case {0} return {1}. Please check WelsaRix server. Thanks.", test.TestCaseName, item.Subject),
+                                send.Email(config, "RoboFax Notification [EML]", string.Format("Result for test case {0} return {1}. Please check WelsaRix server. Thanks.", test.TestCaseName, item.Subject),
                                          test.AdminEmail, string.Empty);
                             }
                             // msgIndex counts the messages before the match, so it points at the
@@ -208,7 +208,7 @@ namespace RoboFaxCtrl.BP
                     {
                         log.Debug("Email notification for tag " + test.Tag + " not found");
                         CSend send = new CSend();
-                        send.Email(pop3, "RoboFax Notification [EML]", string.Format("Unable to find test case notification {1}[{0}]. Please check WelsaRix server. Thanks", test.Tag,test.TestCaseName),
+                        send.Email(config, "RoboFax Notification [EML]", string.Format("Unable to find test case notification {1}[{0}]. Please check WelsaRix server. Thanks", test.Tag,test.TestCaseName),
                                  test.AdminEmail, string.Empty);
                         RoboFaxSvc.WF.CAction.CMD(test.CmdLine, test.Argument);
                     }
@@ -217,7 +217,7 @@ namespace RoboFaxCtrl.BP
                 {
                     log.Debug("No email in mail box");
                     CSend send = new CSend();
-                    send.Email(pop3, "RoboFax Notification [EML]", "Unable to find test case notification. Please check WelsaRix server. Thanks",
+                    send.Email(config, "RoboFax Notification [EML]", "Unable to find test case notification. Please check WelsaRix server. Thanks",
                                  test.AdminEmail, string.Empty);
                     RoboFaxSvc.WF.CAction.CMD(test.CmdLine, test.Argument);
                 }
