@@ -40,7 +40,7 @@ namespace RoboFaxCtrl.BP
                             // files.
                             result = true;
                             bool b = ReadContent(test, f);
-                            log.DebugFormat("check for tag in drop file: {0}", b.ToString());
+                            log.DebugFormat("check for tag in drop file: {0}", b);
                             if (b)
                             {
                                 found = true;
@@ -66,8 +66,8 @@ namespace RoboFaxCtrl.BP
                                     // FileInfo still works after File.Delete because it only
                                     // parses the path.
                                     FileInfo fi = new FileInfo(f);
-                                    string pdf = string.Format("{0}\\{1}", fi.DirectoryName, fi.Name.Replace(("TXT"), ("PDF")).Replace(("txt"), ("pdf")));
-                                    string tif = string.Format("{0}\\{1}", fi.DirectoryName, fi.Name.Replace(("TXT"), ("TIF")).Replace(("txt"), ("tif")));
+                                    string pdf = string.Format("{0}\\{1}", fi.DirectoryName, fi.Name.Replace("TXT", "PDF").Replace("txt", "pdf"));
+                                    string tif = string.Format("{0}\\{1}", fi.DirectoryName, fi.Name.Replace("TXT", "TIF").Replace("txt", "tif"));
                                     if (File.Exists(pdf))
                                     {
                                         File.Delete(pdf);

@@ -14,14 +14,14 @@ namespace RoboFaxSvc.FXAPI
         public string GetMessageStatus(string messageID)
         {
             object[] results = this.Invoke("GetMessageStatus", new object[] { messageID });
-            return ((string)(results[0]));
+            return (string)results[0];
         }
 
         [SoapDocumentMethod("http://tempuri.org/GetMessageDetails")]
         public string GetMessageDetails(string messageID)
         {
             object[] results = this.Invoke("GetMessageDetails", new object[] { messageID });
-            return ((string)(results[0]));
+            return (string)results[0];
         }
     }
 }
